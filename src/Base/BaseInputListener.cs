@@ -1,0 +1,44 @@
+using UnityEngine;
+using Base;
+
+namespace Base {
+	public class BaseInputListener : MonoBehaviour {
+
+		public int inputGroup = 0;
+		[HideInInspector]
+		public bool toRemove = false;
+		public bool inputEnabled = true;
+
+		protected virtual void Start()
+		{
+			BaseSingleton<Game.InputManager>.instance.AddInputListener(this);
+			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+		}
+
+		protected virtual void OnEnable()
+		{
+			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+		}
+
+		protected virtual void OnDisable()
+		{
+			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+		}
+
+		protected virtual void OnDestroy()
+		{
+			toRemove = true;
+			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+		}
+
+		public virtual bool CanReceiveInput()
+		{
+			return inputEnabled && gameObject.activeInHierarchy && enabled;
+		}
+
+		public virtual bool ShouldReactToInput()
+		{
+			return inputEnabled && gameObject.activeInHierarchy && enabled && (inputGroup == 0 || inputGroup == BaseSingleton<Game.InputManager>.instance.topGroup);
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Base
+{
+    public abstract class BaseInputManager<T> : BaseSingleton<T>
+        where T : BaseInputManager<T>
+    {
+        public static bool inputListenerChanged = false;
+        public int topGroup = 0;
+        [HideInInspector] public bool uiClicked;
+
+        protected List<BaseInputListener> inputList = new List<BaseInputListener>();
+
+        protected BaseInputManager()
+        {
+        }
+
+        public virtual void AddInputListener(BaseInputListener l)
+        {
+            this.inputList.Add(l);
+        }
+
+        protected virtual void Update()
+        {
+            if (inputListenerChanged)
+            {
+                this.topGroup = 0;
+                for (var i = 0; i < this.inputList.Count; i++)
+                {
+                    var l = this.inputList[i];
+                    if (l.toRemove)
+                    {
+                        this.inputList.Remove(l);
+                        i--;
+                    }
+                    else
+                    {
+                        var canReceiveInput = l.CanReceiveInput();
+                        if (!canReceiveInput) continue;
+                        if (l.inputGroup > this.topGroup)
+                            this.topGroup = l.inputGroup;
+                    }
+                }
+
+                inputListenerChanged = false;
+            }
+        }
+    }
+}

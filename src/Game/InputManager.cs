@@ -1,0 +1,9 @@
+using Base;
+
+namespace Game
+{
+    public class InputManager : BaseInputManager<InputManager>
+    {
+
+    }
+}
