@@ -16,6 +16,20 @@ namespace Base {
 			for (int i = 0; i < count; i++) GameObject.Destroy(g.transform.GetChild(i).gameObject);
 		}
 
+		/// <summary>
+		/// Set x and y of the position, keeping z; relative adds them to the current ones
+		/// </summary>
+		public static void SetPosXY(this GameObject g, float x, float y, bool relative)
+		{
+			Vector3 p = g.transform.position;
+			g.transform.position = relative ? new Vector3(p.x + x, p.y + y, p.z) : new Vector3(x, y, p.z);
+		}
+
+		public static void SetPosXY(this GameObject g, Vector2 pos, bool relative)
+		{
+			g.SetPosXY(pos.x, pos.y, relative);
+		}
+
 		public static void ActivateChilds(this GameObject g, bool active)
 		{
 			int count = g.transform.childCount;

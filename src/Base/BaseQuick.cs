@@ -67,28 +67,28 @@ namespace Base {
 		public static Vector2 GetCameraWorldHalfSize(Camera cam)
 		{
 			if (cam.orthographic) {
-				return new Vector2(Camera.main.orthographicSize*Camera.main.aspect, Camera.main.orthographicSize);
+				return new Vector2(cam.orthographicSize*cam.aspect, cam.orthographicSize);
 			} else return Vector2.zero;
 		}
 
 		public static float GetCameraWorldLeft(Camera cam)
 		{
-			return Camera.main.transform.position.x - GetCameraWorldHalfSize(cam).x;
+			return cam.transform.position.x - GetCameraWorldHalfSize(cam).x;
 		}
 
 		public static float GetCameraWorldRight(Camera cam)
 		{
-			return Camera.main.transform.position.x + GetCameraWorldHalfSize(cam).x;
+			return cam.transform.position.x + GetCameraWorldHalfSize(cam).x;
 		}
 
 		public static float GetCameralWorldBottom(Camera cam)
 		{
-			return Camera.main.transform.position.y - GetCameraWorldHalfSize(cam).y;
+			return cam.transform.position.y - GetCameraWorldHalfSize(cam).y;
 		}
 
 		public static float GetCameraWorldTop(Camera cam)
 		{
-			return Camera.main.transform.position.y + GetCameraWorldHalfSize(cam).y;
+			return cam.transform.position.y + GetCameraWorldHalfSize(cam).y;
 		}
 
 

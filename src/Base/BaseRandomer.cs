@@ -50,7 +50,7 @@ public class BaseRandomer {
 	// will follow a random order of divisions, but will not use the same division in a row
 	public int GetRoundRobin()
 	{
-		if (AllUsed()) Reset();
+		if (AllUsed()) { int last = lastRobin; Reset(); if (divs > 1) lastRobin = last; }
 		bool ready = false;
 		int r;
 		while (!ready) {
