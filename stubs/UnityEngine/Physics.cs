@@ -52,10 +52,12 @@ namespace UnityEngine
         public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask)
         {
             Vector3 min = center - halfExtents, max = center + halfExtents;
-            return Object.FindObjectsOfType<Collider>().Any(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0
-                && c.bounds.min.x < max.x && min.x < c.bounds.max.x
-                && c.bounds.min.y < max.y && min.y < c.bounds.max.y
-                && c.bounds.min.z < max.z && min.z < c.bounds.max.z);
+            return Object.FindObjectsOfType<Collider>().Any(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && Overlaps(c.bounds, min, max));
+        }
+
+        static bool Overlaps(Bounds b, Vector3 min, Vector3 max)
+        {
+            return b.min.x < max.x && min.x < b.max.x && b.min.y < max.y && min.y < b.max.y && b.min.z < max.z && min.z < b.max.z;
         }
     }
 
