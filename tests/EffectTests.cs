@@ -239,6 +239,11 @@ namespace Tests
             counter.count = 200;
             Engine.Step(0.1f);
             Assert.Equal("100", label.text);
+            counter.useScaledTime = false;
+            counter.step = 10;
+            counter.count = 101;
+            Engine.Step(3, 0.04f);
+            Assert.Equal("101", label.text);
 
             BaseLivesCounterUI lives = new GameObject("Lives").AddComponent<BaseLivesCounterUI>();
             lives.activeLife = new Sprite();

@@ -75,6 +75,12 @@ namespace Tests
             Assert.True(plain == null);
             Assert.True(faded == null);
             Assert.True(state != null);
+
+            state.LoadScene("Menu", true, false, null, 0f, 1f);
+            Engine.Step();
+            state.LoadScene("Level3", true, false, null, 0f, 0f);
+            Engine.Step(5, 0.1f);
+            Assert.Equal("Level3", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

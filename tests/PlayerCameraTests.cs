@@ -92,6 +92,15 @@ namespace Tests
             player.StartPlaying();
             Engine.Step();
             Assert.Equal("False True False True False False", player.sides);
+
+            player.GetComponent<BoxCollider>().size = new Vector3(1f, 4f, 1f);
+            Add<BoxCollider>("High wall", new Vector3(-0.5f, 2.8f, 2f));
+            ProbedPlayer capsule = Add<CapsuleCollider>("Capsule", new Vector3(10f, 0f, 0f)).gameObject.AddComponent<ProbedPlayer>();
+            Add<BoxCollider>("Capsule's high wall", new Vector3(9f, 1f, 0f));
+            capsule.StartPlaying();
+            Engine.Step();
+            Assert.Equal("False False True True False False", player.sides);
+            Assert.Equal("False False True False False False", capsule.sides);
         }
 
         BaseCamera2D NewCamera()

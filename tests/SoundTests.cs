@@ -37,6 +37,17 @@ namespace Tests
             sound.StopMusic();
             Engine.Step(12, 0.1f);
             Assert.False(music.isPlaying);
+            sound.PlayMusic(level);
+            Engine.Step(12, 0.1f);
+            Assert.True(music.isPlaying);
+
+            sound.MuteMusic(true);
+            sound.PlayMusic(intro);
+            Engine.Step(25, 0.1f);
+            Assert.Same(intro.audioClip, music.clip);
+            Assert.Equal(0f, music.volume);
+            sound.MuteMusic(false);
+            Assert.Equal(0.5f, music.volume);
         }
 
         [Fact]

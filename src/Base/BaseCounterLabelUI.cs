@@ -12,6 +12,7 @@ namespace Base {
 		public int count;
         public int step = 1000;
 		protected int showCount;		
+		protected float showValue;
 
 		protected ui::Text text;
 
@@ -23,14 +24,14 @@ namespace Base {
 		protected virtual void Update() {
 			
 			if(count != showCount) {
-				showCount = Mathf.RoundToInt(Mathf.MoveTowards(showCount, count, step * (useScaledTime ? Time.deltaTime : Time.unscaledDeltaTime)));				
+				showCount = Mathf.RoundToInt(showValue = Mathf.MoveTowards(showValue, count, step * (useScaledTime ? Time.deltaTime : Time.unscaledDeltaTime)));				
 				text.text = showCount.ToString();
 			}
 		}
 
 		void OnEnable() {
 
-			showCount = count;
+			showValue = showCount = count;
 			text.text = showCount.ToString();
 		}
 	}

@@ -244,8 +244,8 @@ namespace Base
 
                 collidingUp = Physics.CheckBox(new Vector3(pX, top + collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize, depth), Quaternion.identity, collideLayerMask);
                 collidingDown = Physics.CheckBox(new Vector3(pX, bottom - collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize, depth), Quaternion.identity, collideLayerMask);
-                collidingLeft = Physics.CheckBox(new Vector3(left - collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, width, depth), Quaternion.identity, collideLayerMask);
-                collidingRight = Physics.CheckBox(new Vector3(right + collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, width, depth), Quaternion.identity, collideLayerMask);
+                collidingLeft = Physics.CheckBox(new Vector3(left - collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, height, depth), Quaternion.identity, collideLayerMask);
+                collidingRight = Physics.CheckBox(new Vector3(right + collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, height, depth), Quaternion.identity, collideLayerMask);
                 collidingFront = Physics.CheckBox(new Vector3(pX, pY, front - collideBoxOffset), new Vector3(width, height, collideBoxHalfSize), Quaternion.identity, collideLayerMask);
                 collidingBack = Physics.CheckBox(new Vector3(pX, pY, back + collideBoxOffset), new Vector3(width, height, collideBoxHalfSize), Quaternion.identity, collideLayerMask);
             }
@@ -268,8 +268,8 @@ namespace Base
 
                 collidingUp = Physics.CheckBox(new Vector3(pX, top + collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize, depth), Quaternion.identity, collideLayerMask);
                 collidingDown = Physics.CheckBox(new Vector3(pX, bottom - collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize, depth), Quaternion.identity, collideLayerMask);
-                collidingLeft = Physics.CheckBox(new Vector3(left - collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, width, depth), Quaternion.identity, collideLayerMask);
-                collidingRight = Physics.CheckBox(new Vector3(right + collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, width, depth), Quaternion.identity, collideLayerMask);
+                collidingLeft = Physics.CheckBox(new Vector3(left - collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, height, depth), Quaternion.identity, collideLayerMask);
+                collidingRight = Physics.CheckBox(new Vector3(right + collideBoxOffset, pY, pZ), new Vector3(collideBoxHalfSize, height, depth), Quaternion.identity, collideLayerMask);
                 collidingFront = Physics.CheckBox(new Vector3(pX, pY, front - collideBoxOffset), new Vector3(width, height, collideBoxHalfSize), Quaternion.identity, collideLayerMask);
                 collidingBack = Physics.CheckBox(new Vector3(pX, pY, back + collideBoxOffset), new Vector3(width, height, collideBoxHalfSize), Quaternion.identity, collideLayerMask);
             }

@@ -122,7 +122,7 @@ namespace Base
         protected float lastMusicVolume = 1;
         public virtual void PlayMusic(BaseAudioElement audioElement)
         {
-            if (audioElement.audioClip != null && musicAudioSource.clip != audioElement.audioClip)
+            if (audioElement.audioClip != null && (musicAudioSource.clip != audioElement.audioClip || !musicAudioSource.isPlaying))
             {
                 lastMusicVolume = audioElement.volume;
 
@@ -172,13 +172,13 @@ namespace Base
 
 
             float delta = changeMusicData.volume;
-            while (musicAudioSource.isPlaying && musicAudioSource.volume < changeMusicData.volume)
+            while (!muteMusic && musicAudioSource.isPlaying && musicAudioSource.volume < changeMusicData.volume)
             {
                 musicAudioSource.volume += delta*0.1f;
                 yield return new WaitForSecondsRealtime(0.1f);
             }
 
-            musicAudioSource.volume = changeMusicData.volume;
+            musicAudioSource.volume = muteMusic ? 0 : changeMusicData.volume;
         }
 
 

@@ -13,6 +13,7 @@ namespace Base
         public Dictionary<string, object> stateData = new Dictionary<string, object>();
 
         private float unpausedTimeScale = 1;
+        private AsyncOperation sceneLoadOperation;
 
 
         // Base Methods //////////////////////////////////////////////////////////////////////////////////////////////
@@ -66,10 +67,11 @@ namespace Base
 
         public virtual void LoadScene(string sceneName, bool removeCurrentScene, bool removeWithTransition, Action onLoadFunction, float waitAfterLoaded, float minLoadTime, bool useScaledTime = false)
         {
-            // Stop all scene change operations
+            // Stop all scene change operations, letting a held load activate so that it does not block this one
             StopCoroutine("WaitForSceneToLoad");
+            if (sceneLoadOperation != null) sceneLoadOperation.allowSceneActivation = true;
 
-            AsyncOperation asyncOp = SceneManager.LoadSceneAsync(sceneName, removeCurrentScene ? LoadSceneMode.Single : LoadSceneMode.Additive);
+            AsyncOperation asyncOp = sceneLoadOperation = SceneManager.LoadSceneAsync(sceneName, removeCurrentScene ? LoadSceneMode.Single : LoadSceneMode.Additive);
             asyncOp.allowSceneActivation = false;
 
             SceneChangeData sceneChangeData = new SceneChangeData(asyncOp, removeCurrentScene, removeWithTransition, onLoadFunction, waitAfterLoaded, minLoadTime, useScaledTime);

@@ -171,13 +171,13 @@ namespace UnityEngine
             c.gameObject.components.Remove(c);
         }
 
-        // Single mode destroys every object not kept by DontDestroyOnLoad; additive keeps them
+        // Loads activate in their order, so one held back holds those after it; single mode destroys every object not kept by DontDestroyOnLoad, additive keeps them
         static void ActivateScenes()
         {
             foreach (AsyncOperation operation in loads.ToArray())
             {
                 if (frameCount > operation.frame) operation.progress = 0.9f;
-                if (operation.progress < 0.9f || !operation.allowSceneActivation) continue;
+                if (operation.progress < 0.9f || !operation.allowSceneActivation) break;
                 loads.Remove(operation);
                 if (operation.mode == LoadSceneMode.Single)
                 {
