@@ -29,7 +29,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene { name = activeScene };
 
-        // Progress reaches 0.9 on the next frame; the scene activates at the end of a frame once allowed
+        // Progress reaches 0.9 on the next frame once the loads before it have activated; the scene activates at the end of a frame once allowed
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation operation = new AsyncOperation { sceneName = sceneName, mode = mode, frame = Engine.frameCount };
