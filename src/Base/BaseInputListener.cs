@@ -11,24 +11,24 @@ namespace Base {
 
 		protected virtual void Start()
 		{
-			BaseSingleton<Game.InputManager>.instance.AddInputListener(this);
-			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+			Game.InputManager.instance.AddInputListener(this);
+			Game.InputManager.inputListenerChanged = true;
 		}
 
 		protected virtual void OnEnable()
 		{
-			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+			Game.InputManager.inputListenerChanged = true;
 		}
 
 		protected virtual void OnDisable()
 		{
-			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+			Game.InputManager.inputListenerChanged = true;
 		}
 
 		protected virtual void OnDestroy()
 		{
 			toRemove = true;
-			BaseInputManager<Game.InputManager>.inputListenerChanged = true;
+			Game.InputManager.inputListenerChanged = true;
 		}
 
 		public virtual bool CanReceiveInput()
@@ -38,7 +38,7 @@ namespace Base {
 
 		public virtual bool ShouldReactToInput()
 		{
-			return inputEnabled && gameObject.activeInHierarchy && enabled && (inputGroup == 0 || inputGroup == BaseSingleton<Game.InputManager>.instance.topGroup);
+			return inputEnabled && gameObject.activeInHierarchy && enabled && (inputGroup == 0 || inputGroup == Game.InputManager.instance.topGroup);
 		}
 	}
 }

@@ -9,9 +9,9 @@ namespace Base {
         protected Game.InputManager inputManager;	
 	
 		protected virtual void Awake() {
-            stateManager = BaseSingleton<Game.StateManager>.instance;
-            soundManager = BaseSingleton<Game.SoundManager>.instance;
-            inputManager = BaseSingleton<Game.InputManager>.instance;
+            stateManager = Game.StateManager.instance;
+            soundManager = Game.SoundManager.instance;
+            inputManager = Game.InputManager.instance;
         }
     }
 }
