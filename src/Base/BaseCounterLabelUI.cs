@@ -1,4 +1,4 @@
-using ui = UnityEngine.UI;
+using UnityEngine.UI;
 using UnityEngine;
 
 namespace Base {
@@ -14,11 +14,11 @@ namespace Base {
 		protected int showCount;		
 		protected float showValue;
 
-		protected ui::Text text;
+		protected Text text;
 
 		protected virtual void Awake() {
 			
-			text = base.GetComponent<ui::Text>();	
+			text = GetComponent<Text>();	
 		}
 
 		protected virtual void Update() {

@@ -14,7 +14,7 @@ public class BaseFillBar: BaseMonoBehaviour {
 
 	// Use this for initialization
 	protected virtual void Awake () {
-		parent = base.gameObject.transform.parent.gameObject;
+		parent = gameObject.transform.parent.gameObject;
 	}
 	
 	protected virtual void UpdatePercent() {

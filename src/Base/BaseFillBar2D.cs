@@ -16,7 +16,7 @@ public class BaseFillBar2D: BaseMonoBehaviour {
 	protected Image image = null;
 
 	protected virtual void Awake () {
-		parent = base.gameObject.transform.parent.gameObject;
+		parent = gameObject.transform.parent.gameObject;
 		spriteRenderer = GetComponentInChildren<SpriteRenderer>();
 		image = GetComponentInChildren<Image>();
 	}
