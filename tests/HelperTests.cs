@@ -35,7 +35,7 @@ namespace Tests
             Assert.Equal(new Vector2(4f, 2f), BaseQuick.GetCameraWorldHalfSize(other));
             Assert.Equal(6f, BaseQuick.GetCameraWorldLeft(other));
             Assert.Equal(14f, BaseQuick.GetCameraWorldRight(other));
-            Assert.Equal(2f, BaseQuick.GetCameralWorldBottom(other));
+            Assert.Equal(2f, BaseQuick.GetCameraWorldBottom(other));
             Assert.Equal(6f, BaseQuick.GetCameraWorldTop(other));
 
             other.orthographic = false;

@@ -480,8 +480,8 @@ namespace Base
                 {
                     swipeDetected = true;
                     hasMoved = true;
-                    Vector2 swipeDire = pos - dragStartPos;
-                    Swipe(swipeDire);
+                    Vector2 swipeDirection = pos - dragStartPos;
+                    Swipe(swipeDirection);
                     dragStartPos = pos;
                     return true;
                 }
@@ -492,10 +492,10 @@ namespace Base
                 {
                     // Drag camera
                     hasMoved = true;
-                    Vector2 dragDire = cam.ScreenToWorldPoint(pos) - cam.ScreenToWorldPoint(dragStartPos);
+                    Vector2 dragDirection = cam.ScreenToWorldPoint(pos) - cam.ScreenToWorldPoint(dragStartPos);
                     if (canDrag)
                     {
-                        Drag(dragDire);
+                        Drag(dragDirection);
                     }
                     dragStartPos = pos;
                     return true;
@@ -541,13 +541,13 @@ namespace Base
         protected virtual void Pinch(float value, Vector2 middle)
         {
             // Get screen midpoint
-            Vector2 tempPos = cam.ScreenToWorldPoint(middle);
+            Vector2 middleWorldPos = cam.ScreenToWorldPoint(middle);
 
             // Zoom in screen middle
             ZoomCamera(cam.orthographicSize + value / cam.pixelHeight * pinchStep, 0);
-            Vector2 tempPos2 = cam.ScreenToWorldPoint(middle);
+            Vector2 zoomedMiddleWorldPos = cam.ScreenToWorldPoint(middle);
             // Get screen middle world point after zoom and move the difference
-            MoveCamera((Vector2)transform.position + (tempPos - tempPos2), 0);
+            MoveCamera((Vector2)transform.position + (middleWorldPos - zoomedMiddleWorldPos), 0);
         }
 
 

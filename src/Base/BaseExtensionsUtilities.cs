@@ -44,16 +44,16 @@ namespace Base {
 				return tr.transitionInWait+tr.transitionInTime;
 			}
 			else {
-				BaseTransitionUI tr2 = g.GetComponent<BaseTransitionUI>();
-				if (tr2 != null) {
-					tr2.StartTransitionIn();
-					return tr2.transitionInWait+tr2.transitionInTime;
+				BaseTransitionUI trUI = g.GetComponent<BaseTransitionUI>();
+				if (trUI != null) {
+					trUI.StartTransitionIn();
+					return trUI.transitionInWait+trUI.transitionInTime;
 				}
 				else {
-					BaseTransition2D tr3 = g.GetComponent<BaseTransition2D>();
-					if (tr3 != null) {
-						tr3.StartTransitionIn();
-						return tr3.transitionInWait+tr3.transitionInTime;
+					BaseTransition2D tr2D = g.GetComponent<BaseTransition2D>();
+					if (tr2D != null) {
+						tr2D.StartTransitionIn();
+						return tr2D.transitionInWait+tr2D.transitionInTime;
 					}
 					else g.SetActive(true);
 				}
@@ -68,14 +68,14 @@ namespace Base {
 				return tr.onTransitionIn;
 			}
 			else {
-				BaseTransitionUI tr2 = g.GetComponent<BaseTransitionUI>();
-				if (tr2 != null) {
-					return tr2.onTransitionIn;
+				BaseTransitionUI trUI = g.GetComponent<BaseTransitionUI>();
+				if (trUI != null) {
+					return trUI.onTransitionIn;
 				}
 				else {
-					BaseTransition2D tr3 = g.GetComponent<BaseTransition2D>();
-					if (tr3 != null) {
-						return tr3.onTransitionIn;
+					BaseTransition2D tr2D = g.GetComponent<BaseTransition2D>();
+					if (tr2D != null) {
+						return tr2D.onTransitionIn;
 					}
 				}
 			}
@@ -90,16 +90,16 @@ namespace Base {
 				return tr.transitionOutWait+tr.transitionOutTime;
 			}
 			else {
-				BaseTransitionUI tr2 = g.GetComponent<BaseTransitionUI>();
-				if (tr2 != null) {
-					tr2.StartTransitionOut();
-					return tr2.transitionOutWait+tr2.transitionOutTime;
+				BaseTransitionUI trUI = g.GetComponent<BaseTransitionUI>();
+				if (trUI != null) {
+					trUI.StartTransitionOut();
+					return trUI.transitionOutWait+trUI.transitionOutTime;
 				}
 				else {
-					BaseTransition2D tr3 = g.GetComponent<BaseTransition2D>();
-					if (tr3 != null) {
-						tr3.StartTransitionOut();
-						return tr3.transitionOutWait+tr3.transitionOutTime;
+					BaseTransition2D tr2D = g.GetComponent<BaseTransition2D>();
+					if (tr2D != null) {
+						tr2D.StartTransitionOut();
+						return tr2D.transitionOutWait+tr2D.transitionOutTime;
 					}
 					else g.SetActive(false);
 				}
@@ -114,14 +114,14 @@ namespace Base {
 				return tr.onTransitionOut;
 			}
 			else {
-				BaseTransitionUI tr2 = g.GetComponent<BaseTransitionUI>();
-				if (tr2 != null) {
-					return tr2.onTransitionOut;
+				BaseTransitionUI trUI = g.GetComponent<BaseTransitionUI>();
+				if (trUI != null) {
+					return trUI.onTransitionOut;
 				}
 				else {
-					BaseTransition2D tr3 = g.GetComponent<BaseTransition2D>();
-					if (tr3 != null) {
-						return tr3.onTransitionOut;
+					BaseTransition2D tr2D = g.GetComponent<BaseTransition2D>();
+					if (tr2D != null) {
+						return tr2D.onTransitionOut;
 					}
 				}
 			}
@@ -137,18 +137,18 @@ namespace Base {
 				return tr.transitionOutWait+tr.transitionOutTime;
 			}
 			else {
-				BaseTransitionUI tr2 = g.GetComponent<BaseTransitionUI>();
-				if (tr2 != null) {
-					tr2.transitionOutDestroy = destroyOnEnd;
-					tr2.StartTransitionOut();
-					return tr2.transitionOutWait+tr2.transitionOutTime;
+				BaseTransitionUI trUI = g.GetComponent<BaseTransitionUI>();
+				if (trUI != null) {
+					trUI.transitionOutDestroy = destroyOnEnd;
+					trUI.StartTransitionOut();
+					return trUI.transitionOutWait+trUI.transitionOutTime;
 				}
 				else {
-					BaseTransition2D tr3 = g.GetComponent<BaseTransition2D>();
-					if (tr3 != null) {
-						tr3.transitionOutDestroy = destroyOnEnd;
-						tr3.StartTransitionOut();
-						return tr3.transitionOutWait+tr3.transitionOutTime;
+					BaseTransition2D tr2D = g.GetComponent<BaseTransition2D>();
+					if (tr2D != null) {
+						tr2D.transitionOutDestroy = destroyOnEnd;
+						tr2D.StartTransitionOut();
+						return tr2D.transitionOutWait+tr2D.transitionOutTime;
 					}
 					else {
 						if (destroyIfNoTransition) GameObject.Destroy(g);

@@ -81,7 +81,7 @@ namespace Base {
 			return cam.transform.position.x + GetCameraWorldHalfSize(cam).x;
 		}
 
-		public static float GetCameralWorldBottom(Camera cam)
+		public static float GetCameraWorldBottom(Camera cam)
 		{
 			return cam.transform.position.y - GetCameraWorldHalfSize(cam).y;
 		}

@@ -205,16 +205,16 @@ namespace Base
             {
                 AudioSource source = null;
                 int minPrio = int.MaxValue;
-                foreach (KeyValuePair<AudioSource, BaseAudioElement> dic in effectsAudioSources)
+                foreach (KeyValuePair<AudioSource, BaseAudioElement> pair in effectsAudioSources)
                 {
                     if (source == null)
                     {
-                        if (!dic.Key.isPlaying || dic.Value.group == audioElement.group)
+                        if (!pair.Key.isPlaying || pair.Value.group == audioElement.group)
                         {
-                            source = dic.Key;
+                            source = pair.Key;
                         }
 
-                        minPrio = Mathf.Min(minPrio, dic.Value.priority);
+                        minPrio = Mathf.Min(minPrio, pair.Value.priority);
                     }
                 }
 
@@ -229,11 +229,11 @@ namespace Base
                     }
                     else if (minPrio <= audioElement.priority)
                     {
-                        foreach (KeyValuePair<AudioSource, BaseAudioElement> dic in effectsAudioSources)
+                        foreach (KeyValuePair<AudioSource, BaseAudioElement> pair in effectsAudioSources)
                         {
-                            if (source == null && dic.Value.priority == minPrio)
+                            if (source == null && pair.Value.priority == minPrio)
                             {
-                                source = dic.Key;
+                                source = pair.Key;
                             }
                         }
                     }
@@ -256,11 +256,11 @@ namespace Base
         {
             if(audioElement != null && audioElement.audioClip != null)
             {
-                foreach(KeyValuePair<AudioSource, BaseAudioElement> dic in effectsAudioSources)
+                foreach(KeyValuePair<AudioSource, BaseAudioElement> pair in effectsAudioSources)
                 {
-                    if(dic.Key.clip == audioElement.audioClip && dic.Key.isPlaying)
+                    if(pair.Key.clip == audioElement.audioClip && pair.Key.isPlaying)
                     {
-                        dic.Key.Stop();
+                        pair.Key.Stop();
                     }
                 }
             }
@@ -269,11 +269,11 @@ namespace Base
 
         public virtual void StopAllSounds()
         {
-            foreach (KeyValuePair<AudioSource, BaseAudioElement> dic in effectsAudioSources)
+            foreach (KeyValuePair<AudioSource, BaseAudioElement> pair in effectsAudioSources)
             {
-                if (dic.Key.isPlaying)
+                if (pair.Key.isPlaying)
                 {
-                    dic.Key.Stop();
+                    pair.Key.Stop();
                 }
             }
         }
@@ -283,9 +283,9 @@ namespace Base
         {
             if (audioElement != null && audioElement.audioClip != null)
             {
-                foreach (KeyValuePair<AudioSource, BaseAudioElement> dic in effectsAudioSources)
+                foreach (KeyValuePair<AudioSource, BaseAudioElement> pair in effectsAudioSources)
                 {
-                    if (dic.Key.clip == audioElement.audioClip && dic.Key.isPlaying)
+                    if (pair.Key.clip == audioElement.audioClip && pair.Key.isPlaying)
                     {
                         return true;
                     }
