@@ -319,8 +319,8 @@ namespace Base
                         {
                             // Set bounds with first player
                             isFirst = false;
-                            topRight = new Vector2(pos.x, pos.y);
-                            botLeft = new Vector2(pos.x, pos.y);
+                            topRight = pos;
+                            botLeft = pos;
                         }
                         else
                         {
@@ -358,13 +358,13 @@ namespace Base
                     if (followX)
                     {
                         float distX = topRight.x - botLeft.x;
-                        sizeX = (distX) / cam.aspect / 2;
+                        sizeX = distX / cam.aspect / 2;
                         currentPos.x = (topRight.x + botLeft.x) / 2;
                     }
                     if (followY)
                     {
                         float distY = topRight.y - botLeft.y;
-                        sizeY = (distY) / 2;
+                        sizeY = distY / 2;
                         currentPos.y = (topRight.y + botLeft.y) / 2;
                     }
 

@@ -36,8 +36,7 @@ namespace Base
                     }
                     else
                     {
-                        var canReceiveInput = l.CanReceiveInput();
-                        if (!canReceiveInput) continue;
+                        if (!l.CanReceiveInput()) continue;
                         if (l.inputGroup > this.topGroup)
                             this.topGroup = l.inputGroup;
                     }

@@ -55,7 +55,7 @@ namespace Base
             }
 
             meshRenderer = GetComponentInChildren<MeshRenderer>();
-            startPos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+            startPos = transform.position;
             if (meshRenderer != null)
             {
                 meshRenderer.enabled = false;
@@ -348,7 +348,7 @@ namespace Base
                 float height = boxCollider.bounds.size.y * 4 / 5;
                 float depth = boxCollider.bounds.size.z * 4 / 5;
 
-                Gizmos.DrawWireCube(transform.position, new Vector3(boxCollider.bounds.size.x, boxCollider.bounds.size.y, boxCollider.bounds.size.z));
+                Gizmos.DrawWireCube(transform.position, boxCollider.bounds.size);
                 Gizmos.color = Color.green;
                 Gizmos.DrawWireCube(new Vector3(pX, top + collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize * 2, depth));
                 Gizmos.DrawWireCube(new Vector3(pX, bottom - collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize * 2, depth));
@@ -377,7 +377,7 @@ namespace Base
                 float height = capsuleCollider.bounds.size.y * 4 / 5;
                 float depth = capsuleCollider.bounds.size.z * 4 / 5;
 
-                Gizmos.DrawWireCube(transform.position, new Vector3(capsuleCollider.bounds.size.x, capsuleCollider.bounds.size.y, capsuleCollider.bounds.size.z));
+                Gizmos.DrawWireCube(transform.position, capsuleCollider.bounds.size);
                 Gizmos.color = Color.green;
                 Gizmos.DrawWireCube(new Vector3(pX, top + collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize * 2, depth));
                 Gizmos.DrawWireCube(new Vector3(pX, bottom - collideBoxOffset, pZ), new Vector3(width, collideBoxHalfSize * 2, depth));

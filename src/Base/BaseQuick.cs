@@ -32,12 +32,10 @@ namespace Base {
 		public static float ShowAllWithTransition(GameObject parent = null)
 		{
 			float max = 0;
-			float temp = 0;
 			GameObject[] all = GameObject.FindObjectsOfType<GameObject>();
 			foreach (GameObject g in all) {
 				if (parent == null || g.transform.IsChildOf(parent.transform)) {
-					temp = g.TransitionIn();
-					max = Mathf.Max(max, temp);
+					max = Mathf.Max(max, g.TransitionIn());
 				}
 			}
 			return max;
@@ -46,12 +44,10 @@ namespace Base {
 		public static float RemoveAllWithTransition(GameObject parent = null, bool destroy = false)
 		{
 			float max = 0;
-			float temp = 0;
 			GameObject[] all = GameObject.FindObjectsOfType<GameObject>();
 			foreach (GameObject g in all) {
 				if (parent == null || g.transform.IsChildOf(parent.transform)) {
-					temp = g.RemoveWithTransition(true, destroy);
-					max = Mathf.Max(max, temp);
+					max = Mathf.Max(max, g.RemoveWithTransition(true, destroy));
 				}
 			}
 			return max;

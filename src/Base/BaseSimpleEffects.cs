@@ -242,9 +242,9 @@ namespace Base {
 
 		protected virtual void SaveOriginal()
 		{
-			originalAngle = 1*transform.localEulerAngles;
-			originalPos = 1*transform.position;
-			originalScale = 1*transform.localScale;
+			originalAngle = transform.localEulerAngles;
+			originalPos = transform.position;
+			originalScale = transform.localScale;
 			originalAlpha = GetColorAlpha();
 
 			onEffect = true;
