@@ -18,27 +18,27 @@ namespace Base
 
         public virtual void AddInputListener(BaseInputListener l)
         {
-            this.inputList.Add(l);
+            inputList.Add(l);
         }
 
         protected virtual void Update()
         {
             if (inputListenerChanged)
             {
-                this.topGroup = 0;
-                for (var i = 0; i < this.inputList.Count; i++)
+                topGroup = 0;
+                for (var i = 0; i < inputList.Count; i++)
                 {
-                    var l = this.inputList[i];
+                    var l = inputList[i];
                     if (l.toRemove)
                     {
-                        this.inputList.Remove(l);
+                        inputList.Remove(l);
                         i--;
                     }
                     else
                     {
                         if (!l.CanReceiveInput()) continue;
-                        if (l.inputGroup > this.topGroup)
-                            this.topGroup = l.inputGroup;
+                        if (l.inputGroup > topGroup)
+                            topGroup = l.inputGroup;
                     }
                 }
 
